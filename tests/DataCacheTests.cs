@@ -1,0 +1,74 @@
+using FASTER.Data.Caching;
+using System.Threading;
+using Xunit;
+
+// Every test shares MemoryCache.Default.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace FASTER.Data.Caching.Tests
+{
+    public class DataCacheTests
+    {
+        [Fact]
+        public void AddedValuesAreReadBackUnderTheirOwnKeys()
+        {
+            DataCache.Add("add-1", "one", true);
+            DataCache.Add("add-2", 2, false);
+
+            Assert.True(DataCache.Exists("add-1"));
+            Assert.Equal("one", DataCache.Get("add-1"));
+            Assert.True(DataCache.Exists("add-2"));
+            Assert.Equal(2, DataCache.Get("add-2"));
+        }
+
+        [Fact]
+        public void AbsoluteItemExpiresAfterTheSettingInSecondsWhileSlidingOneStays()
+        {
+            // CacheExpirationTime is 1 in App.config.
+            DataCache.Add("expiry-absolute", "a", false);
+            DataCache.Add("expiry-sliding", "s", true);
+            Assert.True(DataCache.Exists("expiry-absolute"));
+
+            Thread.Sleep(1500);
+
+            Assert.False(DataCache.Exists("expiry-absolute"));
+            Assert.Null(DataCache.Get("expiry-absolute"));
+            Assert.Equal("s", DataCache.Get("expiry-sliding"));
+        }
+
+        [Fact]
+        public void AddOnAnExistingKeyReplacesItsValue()
+        {
+            DataCache.Add("replace", "first", true);
+            DataCache.Add("replace", "second", true);
+
+            Assert.Equal("second", DataCache.Get("replace"));
+        }
+
+        [Fact]
+        public void RemoveDeletesTheKeyAndIgnoresAMissingOne()
+        {
+            DataCache.Add("remove", "v", true);
+            DataCache.Remove("remove");
+
+            Assert.False(DataCache.Exists("remove"));
+            Assert.Null(DataCache.Get("remove"));
+            Assert.Null(Record.Exception(() => DataCache.Remove("remove-missing")));
+        }
+
+        [Fact]
+        public void NullKeyOrValueStoresNothingAndThrowsNothing()
+        {
+            Assert.Null(Record.Exception(() => DataCache.Add(null, "v", true)));
+            Assert.Null(Record.Exception(() => DataCache.Add("null-value", null, true)));
+
+            Assert.False(DataCache.Exists("null-value"));
+        }
+
+        [Fact]
+        public void ErrorInsideAMemberIsLoggedNotThrown()
+        {
+            Assert.Null(DataCache.Get(null));
+        }
+    }
+}
