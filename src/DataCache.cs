@@ -81,10 +81,9 @@ namespace FASTER.Data.Caching
 
                     if (cache.Contains(key))
                     {
-                        // An existing key only gets its value replaced, so the sliding flag and
-                        // the configured expiry are not applied on this path.
-                        cache[key] = value;
-                        return;
+                        // An existing key is removed first, so its new value is stored with the
+                        // sliding flag and the configured expiry, not the indexer's infinite one.
+                        cache.Remove(key);
                     }
 
                     int expiration = 0;

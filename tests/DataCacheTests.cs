@@ -27,12 +27,15 @@ namespace FASTER.Data.Caching.Tests
             // CacheExpirationTime is 1 in App.config.
             DataCache.Add("expiry-absolute", "a", false);
             DataCache.Add("expiry-sliding", "s", true);
+            DataCache.Add("expiry-replaced", "first", false);
+            DataCache.Add("expiry-replaced", "second", false);
             Assert.True(DataCache.Exists("expiry-absolute"));
 
             Thread.Sleep(1500);
 
             Assert.False(DataCache.Exists("expiry-absolute"));
             Assert.Null(DataCache.Get("expiry-absolute"));
+            Assert.False(DataCache.Exists("expiry-replaced"));
             Assert.Equal("s", DataCache.Get("expiry-sliding"));
         }
 
