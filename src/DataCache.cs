@@ -88,7 +88,7 @@ namespace FASTER.Data.Caching
 
                     int expiration = 0;
 
-                    // A missing or non-numeric setting leaves expiration at 0.
+                    // A missing or non-numeric setting leaves expiration at 0: no expiry.
                     Int32.TryParse(ConfigurationManager.AppSettings["CacheExpirationTime"], out expiration);
 
                     CacheItemPolicy policy = new CacheItemPolicy();
@@ -102,9 +102,10 @@ namespace FASTER.Data.Caching
                     }
                     else
                     {
-                        // Here the same setting counts seconds: a value of 5 expires the item 5
-                        // seconds after it is added.
-                        policy.AbsoluteExpiration = DateTimeOffset.Now.AddSeconds(expiration);
+                        // Here the same setting counts minutes: a value of 5 expires the item 5
+                        // minutes after it is added.
+                        if (expiration != 0)
+                            policy.AbsoluteExpiration = DateTimeOffset.Now.AddMinutes(expiration);
                         cache.Add(key, value, policy); 
                     }
                 }

@@ -1,4 +1,5 @@
 using FASTER.Data.Caching;
+using System.Configuration;
 using System.Threading;
 using Xunit;
 
@@ -22,21 +23,40 @@ namespace FASTER.Data.Caching.Tests
         }
 
         [Fact]
-        public void AbsoluteItemExpiresAfterTheSettingInSecondsWhileSlidingOneStays()
+        public void AbsoluteItemExpiresAfterTheSettingInMinutesWhileSlidingOneStays()
         {
-            // CacheExpirationTime is 1 in App.config.
+            // CacheExpirationTime is 1 (minute) in App.config; reading the sliding item halfway
+            // restarts its window.
             DataCache.Add("expiry-absolute", "a", false);
             DataCache.Add("expiry-sliding", "s", true);
             DataCache.Add("expiry-replaced", "first", false);
             DataCache.Add("expiry-replaced", "second", false);
-            Assert.True(DataCache.Exists("expiry-absolute"));
 
             Thread.Sleep(1500);
+            Assert.True(DataCache.Exists("expiry-absolute"));
+            Thread.Sleep(30000);
+            Assert.Equal("s", DataCache.Get("expiry-sliding"));
+            Thread.Sleep(30000);
 
             Assert.False(DataCache.Exists("expiry-absolute"));
             Assert.Null(DataCache.Get("expiry-absolute"));
             Assert.False(DataCache.Exists("expiry-replaced"));
             Assert.Equal("s", DataCache.Get("expiry-sliding"));
+        }
+
+        [Fact]
+        public void AbsoluteItemStaysWhenTheSettingIsMissing()
+        {
+            Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            config.AppSettings.Settings.Remove("CacheExpirationTime");
+            config.Save();
+            ConfigurationManager.RefreshSection("appSettings");
+            DataCache.Add("expiry-unset", "u", false);
+            config.AppSettings.Settings.Add("CacheExpirationTime", "1");
+            config.Save();
+            ConfigurationManager.RefreshSection("appSettings");
+
+            Assert.Equal("u", DataCache.Get("expiry-unset"));
         }
 
         [Fact]
