@@ -8,7 +8,8 @@ namespace FASTER.Data.Caching.Example
 {
     /// <summary>
     /// Usage: [--sliding] KEY VALUE [KEY VALUE ...]. Adds each pair through DataCache, then prints
-    /// each key, again once the setting's seconds have passed, and once more after Remove.
+    /// each key, again halfway through the setting's minutes and once they have passed, and once
+    /// more after Remove.
     /// </summary>
     public static class Program
     {
@@ -27,10 +28,13 @@ namespace FASTER.Data.Caching.Example
 
             Print("added", keys);
 
-            int seconds = 0;
-            Int32.TryParse(ConfigurationManager.AppSettings["CacheExpirationTime"], out seconds);
-            Thread.Sleep((seconds + 1) * 1000);
-            Print("after " + (seconds + 1) + " seconds", keys);
+            int minutes = 0;
+            Int32.TryParse(ConfigurationManager.AppSettings["CacheExpirationTime"], out minutes);
+            // Reading the keys halfway restarts a sliding window, not an absolute expiry.
+            Thread.Sleep(minutes * 30000);
+            Print("after " + (minutes * 30) + " seconds", keys);
+            Thread.Sleep(minutes * 30000 + 1000);
+            Print("after " + (minutes * 60 + 1) + " seconds", keys);
 
             foreach (string key in keys)
                 DataCache.Remove(key);
