@@ -153,7 +153,7 @@ namespace FASTER.Data.Caching
                     if (cache == null)
                     {
                         Logger.Warning("DataCache::Remove() - cache is null");
-                        return; ;
+                        return;
                     }
 
                     // Contains and Remove run under one lock, so no other call on this class can
